@@ -1,0 +1,21 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    public class ServiceWrapper<T>
+    {
+        private T g_channel;
+
+        public ServiceWrapper(string server, string port)
+        {
+            string pStNombre = typeof(T).Name.Substring(1);
+            EndpointAddress direccion = new EndpointAddress("net.tcp://" + server + ":" + port + "/" + pStNombre);
+            g_channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), direccion).CreateChannel();
+        }
+
+        public T Channel
+        {
+            get { return g_channel; }
+        }
+    }
+}
