@@ -1,12 +1,35 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
+using KBiTracaBD.ServiceReference;
 using KBiTracaBD;
 using KBiTracaWCF;
 using Xunit;
 
 namespace KBiTracaBD.Tests
 {
+    // Servidor whose saves answer after the client's shortened timeout, once they are applied.
+    public class ServidorLento : Servidor, IKBiTracaWCF
+    {
+        public static int g_aplicados;
+
+        public new object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+        {
+            Interlocked.Increment(ref g_aplicados);
+            Thread.Sleep(1500);
+            return base.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+        }
+
+        public new int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
+        {
+            Interlocked.Increment(ref g_aplicados);
+            Thread.Sleep(1500);
+            return base.EjecutarSQL(pDataIN, out pDataOUT, out pStError);
+        }
+    }
+
     public class KBiTracaTests : IDisposable
     {
         private const int Puerto = 8590;
@@ -34,6 +57,19 @@ namespace KBiTracaBD.Tests
             object dataOut;
             string txtError;
             Assert.Equal(0, Login("ana", out dataOut, out txtError));
+        }
+
+        private void LoginEnServidorLento()
+        {
+            g_host.Close();
+            g_host = new ServiceHost(typeof(ServidorLento));
+            g_host.AddServiceEndpoint(typeof(IKBiTracaWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + Puerto + "/KBiTracaWCF");
+            g_host.Open();
+            g_kbitraca.Set_Appserver("localhost", Puerto.ToString());
+            Login();
+            ServidorLento.g_aplicados = 0;
+            object com = typeof(KBiTraca).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g_kbitraca);
+            ((IContextChannel)com).OperationTimeout = TimeSpan.FromMilliseconds(500);
         }
 
         [Fact]
@@ -79,6 +115,9 @@ namespace KBiTracaBD.Tests
             Assert.Equal(0, errorCount);
             g_kbitraca.AS_Execute("dsp", "update", ref param, ref ownerData);
             Assert.Equal("o", ownerData);
+            LoginEnServidorLento();
+            Assert.Throws<COMException>(() => g_kbitraca.AS_ApplyUpdates("dsp", "delta", -1, out errorCount, ref ownerData));
+            Assert.Equal(1, ServidorLento.g_aplicados);
         }
 
         [Fact]
@@ -99,6 +138,9 @@ namespace KBiTracaBD.Tests
             Assert.Equal(0, g_kbitraca.EjecutarSQL(new object[] { "select 1" }, out dataOut, out stError));
             Assert.Equal(new object[] { "select 1" }, (object[])dataOut);
             Assert.Equal("", stError);
+            LoginEnServidorLento();
+            Assert.Throws<COMException>(() => g_kbitraca.EjecutarSQL(new object[] { "insert" }, out dataOut, out stError));
+            Assert.Equal(1, ServidorLento.g_aplicados);
         }
 
         [Fact]

@@ -55,13 +55,10 @@ namespace KBiTracaBD
                     return DBNull.Value;
                 return receive;
             }
-            catch (TimeoutException)	//Error para detectar que la session finalizó por tiempo de espera
+            catch (TimeoutException tex)	//Error para detectar que la session finalizó por tiempo de espera
             {
                 InicializaServer();
-                receive = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (receive == null)
-                    return DBNull.Value;
-                return receive;
+                throw new COMException(tex.GetType().FullName + this.Message);
             }
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
         }
@@ -327,14 +324,10 @@ namespace KBiTracaBD
                 pDataOUT = data_out;
                 return receive;
             }
-            catch (TimeoutException)	//Error para detectar que la session finalizó por tiempo de espera
+            catch (TimeoutException tex)	//Error para detectar que la session finalizó por tiempo de espera
             {
                 InicializaServer();
-                object[] data_in = (object[])pDataIN;
-                object[] data_out;
-                int receive = com.EjecutarSQL(data_in, out data_out, out pStError);
-                pDataOUT = data_out;
-                return receive;
+                throw new COMException(tex.GetType().FullName + "  " + this.Message);
             }
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + "  " + ex.Message); }
         } 
