@@ -26,7 +26,7 @@ namespace KBiTracaWCF
         public static ServiceHost Abrir(int pPuerto)
         {
             ServiceHost host = new ServiceHost(typeof(Servidor));
-            host.AddServiceEndpoint(typeof(IKBiTracaWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + pPuerto + "/KBiTracaWCF");
+            host.AddServiceEndpoint(typeof(IKBiTracaWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + pPuerto + "/KBiTracaWCF");
             host.Open();
             return host;
         }

@@ -10,7 +10,7 @@ namespace KactusDiscovery
         {
             string pStNombre = typeof(T).Name.Substring(1);
             EndpointAddress direccion = new EndpointAddress("net.tcp://" + server + ":" + port + "/" + pStNombre);
-            g_channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), direccion).CreateChannel();
+            g_channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), direccion).CreateChannel();
         }
 
         public T Channel
