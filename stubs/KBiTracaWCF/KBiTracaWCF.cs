@@ -17,9 +17,9 @@ namespace KBiTracaWCF
 
         public static void Main(string[] args)
         {
-            int pPuerto = args.Length > 0 ? int.Parse(args[0]) : 8523;
-            Abrir(pPuerto);
-            Console.WriteLine("KBiTracaWCF escuchando en net.tcp://localhost:" + pPuerto + "/KBiTracaWCF");
+            int puerto = args.Length > 0 ? int.Parse(args[0]) : 8523;
+            Abrir(puerto);
+            Console.WriteLine("KBiTracaWCF escuchando en net.tcp://localhost:" + puerto + "/KBiTracaWCF");
             Thread.Sleep(Timeout.Infinite);
         }
 

@@ -11,7 +11,7 @@ namespace KBiTracaBD
     [GuidAttribute("FB9A4B23-5D93-4C93-9B2B-405A1E46D4F2")]
     public interface IKBiTraca
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -32,8 +32,8 @@ namespace KBiTracaBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -230,18 +230,18 @@ namespace KBiTracaBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new KactusDiscovery.ServiceWrapper<KBiTracaBD.ServiceReference.IKBiTracaWCF>(valueA,valueB).Channel;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
+            com = new KactusDiscovery.ServiceWrapper<KBiTracaBD.ServiceReference.IKBiTracaWCF>(pStServidor,pStPuerto).Channel;
           }
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)

@@ -6,10 +6,10 @@ namespace KactusDiscovery
     {
         private T g_channel;
 
-        public ServiceWrapper(string server, string port)
+        public ServiceWrapper(string pStServidor, string pStPuerto)
         {
-            string pStNombre = typeof(T).Name.Substring(1);
-            EndpointAddress direccion = new EndpointAddress("net.tcp://" + server + ":" + port + "/" + pStNombre);
+            string nombre = typeof(T).Name.Substring(1);
+            EndpointAddress direccion = new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/" + nombre);
             g_channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), direccion).CreateChannel();
         }
 
