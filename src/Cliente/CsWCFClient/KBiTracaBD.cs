@@ -79,12 +79,12 @@ namespace KBiTracaBD
             else
             {
                 obj = new object[1];
-                ((object[])obj)[0] = Params;
+                obj[0] = Params;
             }
             try
             {
                  object dataout;
-                 dataout = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref obj, ref OwnerData);
+                 dataout = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref obj, ref OwnerData);
                  Params = "";
                  return dataout;
             }
@@ -93,7 +93,7 @@ namespace KBiTracaBD
             {
                 InicializaServer();
                 object dataout;
-                dataout = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref obj, ref OwnerData);
+                dataout = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref obj, ref OwnerData);
                 Params = "";
                 return dataout;
             }
@@ -101,7 +101,7 @@ namespace KBiTracaBD
             {
                 InicializaServer();
                  object dataout;
-                dataout = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref obj, ref OwnerData);
+                dataout = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref obj, ref OwnerData);
                  Params = "";
                  return dataout;
             }
@@ -116,12 +116,12 @@ namespace KBiTracaBD
             else
             {
                 dataIn = new object[1];
-                ((object[])dataIn)[0] = "";
+                dataIn[0] = "";
             }
             try
             {
                 object receive;
-                receive = (object)com.AS_DataRequest(ProviderName, dataIn);
+                receive = com.AS_DataRequest(ProviderName, dataIn);
                 return receive;
 
             }
@@ -130,7 +130,7 @@ namespace KBiTracaBD
             {
                 InicializaServer();
                 object receive;
-                receive = (object)com.AS_DataRequest(ProviderName, dataIn);
+                receive = com.AS_DataRequest(ProviderName, dataIn);
                 return receive;
             }
             catch (TimeoutException tex)	//Error para detectar que la session finalizó por tiempo de espera
@@ -145,7 +145,7 @@ namespace KBiTracaBD
             try
             {
                 object receive;
-                receive = (object)com.AS_GetProviderNames();
+                receive = com.AS_GetProviderNames();
                 return receive;
             }
             catch (FaultException fex) { throw new COMException(fex.Message); }
@@ -153,7 +153,7 @@ namespace KBiTracaBD
             {
                 InicializaServer();
                 object receive;
-                receive = (object)com.AS_GetProviderNames();
+                receive = com.AS_GetProviderNames();
                 return receive;
             }
             catch (TimeoutException tex) //Error para detectar que la session finalizó por tiempo de espera
@@ -168,7 +168,7 @@ namespace KBiTracaBD
             try
             {
                 object receive;
-                receive = (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                receive = com.AS_GetParams(ProviderName, ref OwnerData);
                 return receive;
             }
             catch (FaultException fex) { throw new COMException(fex.Message); }
@@ -176,7 +176,7 @@ namespace KBiTracaBD
             {
                 InicializaServer();
                 object receive;
-                receive = (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                receive = com.AS_GetParams(ProviderName, ref OwnerData);
                 return receive;
             }
             catch (TimeoutException tex)  //Error para detectar que la session finalizó por tiempo de espera
@@ -191,7 +191,7 @@ namespace KBiTracaBD
             try
             {
                 object receive;
-                receive = (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                receive = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
                 return receive;
             }
             catch (FaultException fex) { throw new COMException(fex.Message); }
@@ -199,7 +199,7 @@ namespace KBiTracaBD
             {
                 InicializaServer();
                 object receive;
-                receive = (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                receive = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
                 return receive;
             }
             catch (TimeoutException tex) //Error para detectar que la session finalizó por tiempo de espera
@@ -278,7 +278,7 @@ namespace KBiTracaBD
             if (pDataIN is System.DBNull  ) 
             {
                  data_in = new object[1];
-                ((object[])data_in)[0] = "";
+                data_in[0] = "";
             }
             else
             {
