@@ -18,14 +18,14 @@ namespace KBiTracaWCF
         public static void Main(string[] args)
         {
             int puerto = args.Length > 0 ? int.Parse(args[0]) : 8523;
-            Abrir(puerto);
+            Abrir(typeof(Servidor), puerto);
             Console.WriteLine("KBiTracaWCF escuchando en net.tcp://localhost:" + puerto + "/KBiTracaWCF");
             Thread.Sleep(Timeout.Infinite);
         }
 
-        public static ServiceHost Abrir(int pPuerto)
+        public static ServiceHost Abrir(Type pTipo, int pPuerto)
         {
-            ServiceHost host = new ServiceHost(typeof(Servidor));
+            ServiceHost host = new ServiceHost(pTipo);
             host.AddServiceEndpoint(typeof(IKBiTracaWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + pPuerto + "/KBiTracaWCF");
             host.Open();
             return host;

@@ -33,7 +33,7 @@ namespace KBiTracaBD.Tests
     public class KBiTracaTests : IDisposable
     {
         private const int Puerto = 8590;
-        private ServiceHost g_host = Servidor.Abrir(Puerto);
+        private ServiceHost g_host = Servidor.Abrir(typeof(Servidor), Puerto);
         private KBiTraca g_kbitraca = new KBiTraca();
 
         public KBiTracaTests()
@@ -62,9 +62,7 @@ namespace KBiTracaBD.Tests
         private void LoginEnServidorLento()
         {
             g_host.Close();
-            g_host = new ServiceHost(typeof(ServidorLento));
-            g_host.AddServiceEndpoint(typeof(IKBiTracaWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + Puerto + "/KBiTracaWCF");
-            g_host.Open();
+            g_host = Servidor.Abrir(typeof(ServidorLento), Puerto);
             g_kbitraca.Set_Appserver("localhost", Puerto.ToString());
             Login();
             ServidorLento.g_aplicados = 0;
@@ -180,7 +178,7 @@ namespace KBiTracaBD.Tests
         {
             Login();
             g_host.Close();
-            g_host = Servidor.Abrir(Puerto);
+            g_host = Servidor.Abrir(typeof(Servidor), Puerto);
             int recsOut;
             object param = "x";
             object ownerData = "";
